@@ -1,6 +1,6 @@
 using System.Linq;
 using BelraRel.SVData.DAL;
-using NortaVia.GarreRa;
+using NortaVia.LionSVWebServices;
 
 namespace BelraRel.SVData
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data.Entity.Validation;
 using System.Linq;
 using Lion.DataServices.Security;
-using BelraRel.SVData.Tools;
 using BelraRel.SVData.DAL;
-using BelraRel.SVData.Properties;
 using NortaVia.LionSVWebServices;
 using BelraRel.SVData;
 
