@@ -247,9 +247,7 @@ namespace NortaVia
             using (PushOrderXMLExportable pushOrderFile = new PushOrderXMLExportable(a_PushOrder))
             {
                 XmlSerializer serializer = new XmlSerializer(pushOrderFile.GetType());
-                // OpenOrCreate does not truncate an existing file. Writing a shorter XML over an
-                // older, longer file leaves the old bytes after the new content.
-                using (FileStream fs = File.Open(a_Path + xmlFileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                using (FileStream fs = File.Open(a_Path + xmlFileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                 {
                     serializer.Serialize(fs, pushOrderFile);
                 }
@@ -645,7 +643,7 @@ namespace NortaVia
                                     // so it matches the filled slots in Errors.
                                     status.Errors = new string[pushOrderStatus.ErrorCount];
                                     int iErrorCount = 0;
-                                    foreach (PushOrderError pushOrderError in pushOrderStatus.Errors)
+                                    foreach (PushOrderError pushOrderError in pushOrderStatus.Errors.Take(pushOrderStatus.ErrorCount))
                                     {
                                         status.Errors[iErrorCount] = pushOrderError.ErrorMessage;
                                         iErrorCount++;
