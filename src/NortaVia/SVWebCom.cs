@@ -257,12 +257,12 @@ namespace NortaVia
         private void ExportKeyCustomerDetailsToXML(KeyCustomersResponse a_Response, string a_Path)
         {
             // The name always uses the fixed number shown, so each export overwrites the same
-            // file. It opens with OpenOrCreate, which does not truncate.
+            // file.
             string xmlFileName = string.Format("keyCustomerDetails_{0}.xml", 123456);
             using (KeyCustomerDetailsXMLExportable kcDetailsFile = new KeyCustomerDetailsXMLExportable(a_Response))
             {
                 XmlSerializer serializer = new XmlSerializer(kcDetailsFile.GetType());
-                using (FileStream fs = File.Open(a_Path + xmlFileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                using (FileStream fs = File.Open(a_Path + xmlFileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                 {
                     serializer.Serialize(fs, kcDetailsFile);
                 }
@@ -702,10 +702,11 @@ namespace NortaVia
             // entities.
             readerSettings.DtdProcessing = DtdProcessing.Prohibit;
             readerSettings.XmlResolver = null;
-            // The StreamReader is never disposed here, so the file may stay open until
-            // finalisation.
-            KeyCustomersResponse keyCustomersResponse = (KeyCustomersResponse)deserializer.Deserialize(XmlReader.Create(new StreamReader(a_Filename), readerSettings));
-            return keyCustomersResponse;
+            using (StreamReader streamReader = new StreamReader(a_Filename))
+            {
+                KeyCustomersResponse keyCustomersResponse = (KeyCustomersResponse)deserializer.Deserialize(XmlReader.Create(streamReader, readerSettings));
+                return keyCustomersResponse;
+            }
         }
 
         private KeyCustomersResponse GetKeyCustomersResponse()
@@ -797,9 +798,10 @@ namespace NortaVia
                     // new file.
                     string debugLogFile = a_Path + "kc_" + a_DatabaseName + "_" + DateTime.Now.ToString("yyyy-MM-dd_HHmmss.fff") + ".xml";
                     XmlSerializer serializer = new XmlSerializer(keyCustomersResponse.GetType());
-                    // The StreamWriter is not wrapped in using, so buffered output may not be
-                    // flushed to the file straight away.
-                    serializer.Serialize(new StreamWriter(debugLogFile), keyCustomersResponse);
+                    using (StreamWriter streamWriter = new StreamWriter(debugLogFile))
+                    {
+                        serializer.Serialize(streamWriter, keyCustomersResponse);
+                    }
                     SVStaticLogger.AddLogEntry("Saved details to file: " + debugLogFile, LogLevel.Debug);
                 }
 

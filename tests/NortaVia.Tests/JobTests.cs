@@ -80,7 +80,8 @@ namespace NortaVia.Tests
         [Fact]
         public void Job7_KeyCustomersAreImportedAndKeptInStep()
         {
-            CreateDatabase();
+            // An e-mail row left without an address under the number that Harbour Cafe will get.
+            CreateDatabase("INSERT INTO SVEML (CUSNUM) VALUES (9999);");
             SetFlag("SV_DEBUG_LOG_LEVEL", "4");
 
             Assert.Equal(2, ImportKeyCustomers());
@@ -99,6 +100,11 @@ namespace NortaVia.Tests
             Assert.Equal(1, ImportKeyCustomers());
             Assert.Equal(new[] { "Ridge Store North" }, Query("SELECT NAME FROM SVADR WHERE CUSNUM = 9998"));
             Assert.Equal("1|9998|700102", Query("SELECT CHANGETYPE, ID0, ID1 FROM SVWEBCOMLOG ORDER BY AUTOID").Last());
+
+            // An existing customer's e-mail is kept, also when nothing else of it changes.
+            Server.Data.Accounts[0].KeyCustomers[0].Email = "new@harbourcafe.example";
+            Assert.Equal(0, ImportKeyCustomers());
+            Assert.Equal(new[] { "orders@harbourcafe.example" }, Query("SELECT EMAILTO FROM SVEML"));
 
             // The local file flag replaces the service: the first run's dump brings the old name back.
             SetFlag("CYVIFEN_LOCAL_XML_FILE", dump);

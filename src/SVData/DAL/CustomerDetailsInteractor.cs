@@ -138,6 +138,8 @@ namespace BelraRel.SVData.DAL
 
         private void UpdateKeyCustomer(KeyCustomer keyCustomer, IEnumerable<CustomerItem> dbCustomers)
         {
+            // Email is never updated for existing customers
+            keyCustomer.Email = "";
 
             // One head-office number may map to several local customers; each one is updated.
             if (dbCustomers.Count() > 1)
@@ -225,11 +227,6 @@ namespace BelraRel.SVData.DAL
                 dbCustomer.FaxNumber = keyCustomer.Fax;
                 dbCustomer.MOBILE = keyCustomer.Mobile;
                 dbCustomer.CON = keyCustomer.ContactName;
-            }
-            else
-            {
-                // Email is never updated for existing customers
-                keyCustomer.Email = "";
             }
 
             saveRequired = true;

@@ -74,7 +74,7 @@ namespace BelraRel.SVData.DAL
         private bool CompareDetails(String emailAddress, 
                                     EmailAddressItem dbEmailAddress)
         {
-            return (dbEmailAddress.EmailTo.Equals(emailAddress)
+            return (emailAddress.Equals(dbEmailAddress.EmailTo)
                     );
         }
 
