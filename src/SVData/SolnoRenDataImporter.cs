@@ -33,7 +33,7 @@ namespace BelraRel.SVData
 
             // The check reads the registry's database name even though the name passed in is what
             // gets used.
-            if (!SolnoRenDbConfiguration.CheckBelraRelionRegistryValuesExist(registry))
+            if (!SolnoRenDbConfiguration.CheckConnectionRegistryValuesExist(registry))
             {
                 SVStaticLogger.AddLogEntry("SQL configuration not found", LogLevel.Fatal);
                 return -1;
@@ -41,7 +41,7 @@ namespace BelraRel.SVData
 
             // The unit of work is never disposed here, so its context stays open once the import
             // finishes.
-            var unitOfWork = new UnitOfWork(SolnoRenDbConfiguration.GetBelraRelionString(registry, databaseName));
+            var unitOfWork = new UnitOfWork(SolnoRenDbConfiguration.GetConnectionString(registry, databaseName));
             var interactor = new CustomerDetailsInteractor(
                                                             unitOfWork.CustomerRepository,
                                                             unitOfWork.CustomerAddressRepository,

@@ -18,7 +18,7 @@ namespace NortaVia.Tests
         public void NextCustomerNumberIsTheHighestFreeOne()
         {
             CreateDatabase();
-            var repository = new CustomerRepository(new SolnoRenDbContext(SolnoRenDbConfiguration.GetBelraRelionString(new RegistrySystem())));
+            var repository = new CustomerRepository(new SolnoRenDbContext(SolnoRenDbConfiguration.GetConnectionString(new RegistrySystem())));
 
             Assert.Equal(9999, repository.GetNextAvailableCustomerCode(new List<short>()));
             Assert.Equal(9998, repository.GetNextAvailableCustomerCode(new List<short> { 9999 }));
@@ -30,7 +30,7 @@ namespace NortaVia.Tests
         public void NextCustomerNumberFallsBelowTheLowestThenRunsOut()
         {
             CreateDatabase(string.Format(AllNumbersFrom, 2));
-            var repository = new CustomerRepository(new SolnoRenDbContext(SolnoRenDbConfiguration.GetBelraRelionString(new RegistrySystem())));
+            var repository = new CustomerRepository(new SolnoRenDbContext(SolnoRenDbConfiguration.GetConnectionString(new RegistrySystem())));
 
             Assert.Equal(1, repository.GetNextAvailableCustomerCode(new List<short>()));
             Assert.Equal(-1, repository.GetNextAvailableCustomerCode(new List<short> { 1 }));

@@ -12,7 +12,7 @@ namespace BelraRel.SVData.DAL
         /// Both the server path and the database name must be present and non-empty before a
         /// connection string is built.
         /// </summary>
-        internal static bool CheckBelraRelionRegistryValuesExist(IRegistrySystem registry)
+        internal static bool CheckConnectionRegistryValuesExist(IRegistrySystem registry)
         {
             return !string.IsNullOrEmpty(registry.ReadRegistryValueString(SolnoRenSettings.DATASERVER_REG_ROOT, "ServerPath")) &&
                    !string.IsNullOrEmpty(registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, "Name"));
@@ -21,7 +21,7 @@ namespace BelraRel.SVData.DAL
         /// <summary>
         /// The server always comes from the registry; the caller chooses the catalog.
         /// </summary>
-        internal static string GetBelraRelionString(IRegistrySystem registry, string databaseName)
+        internal static string GetConnectionString(IRegistrySystem registry, string databaseName)
         {
             var sqlBuilder = new SqlConnectionStringBuilder
                                  {
@@ -40,9 +40,9 @@ namespace BelraRel.SVData.DAL
         /// <summary>
         /// Uses the database name stored in the registry rather than one supplied by the caller.
         /// </summary>
-        internal static string GetBelraRelionString(IRegistrySystem registry)
+        internal static string GetConnectionString(IRegistrySystem registry)
         {
-            return GetBelraRelionString(registry, registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, "Name"));
+            return GetConnectionString(registry, registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, "Name"));
         }
     }
 }
