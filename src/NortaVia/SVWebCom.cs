@@ -713,7 +713,7 @@ namespace NortaVia
         {
             // If the registry flag names a local XML file, that file replaces the web service
             // entirely. This is intended for diagnosing imports.
-            string localRegXmlFile = m_Registry.ReadRegistryValueString(SolnoRenSettings.GetFlagsRegKeyName("CYVIFEN_LOCAL_XML_FILE"), "");
+            string localRegXmlFile = m_Registry.ReadRegistryValueString(SolnoRenSettings.GetFlagsRegKeyName(SolnoRenSettings.FLAGS_CYVIFEN_LOCAL_XML_FILE), "");
             if (!string.IsNullOrEmpty(localRegXmlFile))
             {
                 return GetKeyCustomersResponseFromFile(localRegXmlFile);
@@ -727,16 +727,16 @@ namespace NortaVia
         private LogLevel GetLogLevel()
         {
             // Set log level from registry
-            string strLevel = m_Registry.ReadRegistryValueString(SolnoRenSettings.GetFlagsRegKeyName("SV_DEBUG_LOG_LEVEL"), "");
+            string strLevel = m_Registry.ReadRegistryValueString(SolnoRenSettings.GetFlagsRegKeyName(SolnoRenSettings.FLAGS_SV_DEBUG_LOG_LEVEL), "");
             int iLevel;
             // Numeric levels are clamped to the 0-4 range. Values below 0 map to Fatal, values
             // above 4 map to Debug, and non-numeric or missing values map to Information.
             if (int.TryParse(strLevel, out iLevel))
             {
-                if (iLevel < 0)
+                if (iLevel < (int)LogLevel.Fatal)
                     return LogLevel.Fatal;
 
-                if (iLevel > 4)
+                if (iLevel > (int)LogLevel.Debug)
                     return LogLevel.Debug;
 
                 return (LogLevel)iLevel;

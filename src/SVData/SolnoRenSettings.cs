@@ -86,9 +86,6 @@ namespace BelraRel.SVData
         private const string DATASERVER_INI_ROOT = "DataServer";
         private const string DATABASE_INI_ROOT = "SVDatabase";
 
-        /// <summary>
-        /// These value names must match the literals that SolnoRenDbConfiguration reads.
-        /// </summary>
         public const string DATASERVER_INI_SERVERPATH = "ServerPath";
         public const string DATABASE_INI_DBNAME = "Name";
 

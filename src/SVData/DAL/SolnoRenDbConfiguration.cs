@@ -14,8 +14,8 @@ namespace BelraRel.SVData.DAL
         /// </summary>
         internal static bool CheckConnectionRegistryValuesExist(IRegistrySystem registry)
         {
-            return !string.IsNullOrEmpty(registry.ReadRegistryValueString(SolnoRenSettings.DATASERVER_REG_ROOT, "ServerPath")) &&
-                   !string.IsNullOrEmpty(registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, "Name"));
+            return !string.IsNullOrEmpty(registry.ReadRegistryValueString(SolnoRenSettings.DATASERVER_REG_ROOT, SolnoRenSettings.DATASERVER_INI_SERVERPATH)) &&
+                   !string.IsNullOrEmpty(registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, SolnoRenSettings.DATABASE_INI_DBNAME));
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace BelraRel.SVData.DAL
         {
             var sqlBuilder = new SqlConnectionStringBuilder
                                  {
-                                     DataSource = registry.ReadRegistryValueString(SolnoRenSettings.DATASERVER_REG_ROOT, "ServerPath"),
+                                     DataSource = registry.ReadRegistryValueString(SolnoRenSettings.DATASERVER_REG_ROOT, SolnoRenSettings.DATASERVER_INI_SERVERPATH),
                                      InitialCatalog = databaseName
                                  };
             // Logged before the credentials are set, so the message carries only the server and
@@ -42,7 +42,7 @@ namespace BelraRel.SVData.DAL
         /// </summary>
         internal static string GetConnectionString(IRegistrySystem registry)
         {
-            return GetConnectionString(registry, registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, "Name"));
+            return GetConnectionString(registry, registry.ReadRegistryValueString(SolnoRenSettings.DATABASE_REG_ROOT, SolnoRenSettings.DATABASE_INI_DBNAME));
         }
     }
 }
