@@ -436,10 +436,9 @@ namespace NortaVia
         /// <returns></returns>
         private string GetServiceURL()
         {
-            string url = "";
             // The URL can be overridden per user under HKEY_CURRENT_USER. If the value is empty or
             // missing, the default is written back, so the key always exists after the first run.
-            url = (string) SVGenericUtils.RegistryGetValue(C_LIONPORTAL_REGPATH, C_LIONPORTAL_V101_URL, "");
+            string url = (string)SVGenericUtils.RegistryGetValue(C_LIONPORTAL_REGPATH, C_LIONPORTAL_V101_URL, "");
             if (string.IsNullOrEmpty(url))
             {
                 url = C_DEFAULT_SERVICE_URL;
@@ -688,8 +687,7 @@ namespace NortaVia
                 // Get the session id
                 AddLogEntry("Initiating Session", "GetSessionGUID", 0);
                 string strHash = CredentialHash.GetHash(m_AuthIDNumber.ToString() + "|" + m_AuthIDPIN.ToString());
-                var keyCustomersResponse = svdServices.GetKeyCustomersByLogin(m_DataIDNumber.ToString(), strHash);
-                return keyCustomersResponse;
+                return svdServices.GetKeyCustomersByLogin(m_DataIDNumber.ToString(), strHash);
             }
         }
 
@@ -704,8 +702,7 @@ namespace NortaVia
             readerSettings.XmlResolver = null;
             using (StreamReader streamReader = new StreamReader(a_Filename))
             {
-                KeyCustomersResponse keyCustomersResponse = (KeyCustomersResponse)deserializer.Deserialize(XmlReader.Create(streamReader, readerSettings));
-                return keyCustomersResponse;
+                return (KeyCustomersResponse)deserializer.Deserialize(XmlReader.Create(streamReader, readerSettings));
             }
         }
 
