@@ -334,7 +334,7 @@ namespace BelraRel.SVData.DAL
         #region Class Static Members
 
         // Creates a new instance of CustomerItem and returns it.
-        public static CustomerItem CreateNewItem(short newCustomerId, int nfCustomerItem)
+        public static CustomerItem CreateNewItem(short newCustomerId, int nfCustomerNumber)
         {
             // Several fields are seeded from the new id: BILLTO, so the customer bills itself;
             // RUNSEQ and every per-day run sequence, so it sorts by number within a run; and
@@ -344,7 +344,7 @@ namespace BelraRel.SVData.DAL
             return new CustomerItem
             {
                 CustomerId = newCustomerId,
-                LionId = nfCustomerItem,
+                LionId = nfCustomerNumber,
                 TERM = 1,
                 TERMX = false,
                 ProductSurchargePercent = 0m,
