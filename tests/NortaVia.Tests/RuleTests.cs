@@ -8,7 +8,7 @@ using Xunit;
 namespace NortaVia.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that SVWebCom and the import rest on.
     /// </summary>
     public class RuleTests : StandInTest
     {

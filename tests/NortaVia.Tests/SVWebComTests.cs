@@ -6,12 +6,12 @@ using Xunit;
 namespace NortaVia.Tests
 {
     /// <summary>
-    /// One test a job, through SVWebCom as the host calls it, against the stand-ins.
+    /// What the host does through SVWebCom, called as the host calls it, against the stand-ins.
     /// </summary>
-    public class JobTests : StandInTest
+    public class SVWebComTests : StandInTest
     {
         [Fact]
-        public void Job1_HostCallbacksCarryTheLogAndGateEveryCall()
+        public void HostCallbacksCarryTheLogAndGateEveryCall()
         {
             Assert.Equal(2, Connect().COMGetPendingPushOrderCount(1234, 5678, 5001));
             Assert.Contains("GetPushOrderCount: 2 Orders Pending", Log);
@@ -24,7 +24,7 @@ namespace NortaVia.Tests
         }
 
         [Fact]
-        public void Job2_PendingCountNeedsTheRightCredentials()
+        public void PendingCountNeedsTheRightCredentials()
         {
             Assert.Equal(2, Connect().COMGetPendingPushOrderCount(1234, 5678, 5001));
             Assert.Equal(-1, Connect().COMGetPendingPushOrderCount(1234, 9999, 5001));
@@ -32,7 +32,7 @@ namespace NortaVia.Tests
         }
 
         [Fact]
-        public void Job3_EachOrderIsWrittenAsAnXmlFile()
+        public void EachOrderIsWrittenAsAnXmlFile()
         {
             // An older, longer file of the same name is replaced, not overwritten in part.
             File.WriteAllText(Folder + "pushOrder_4712_Q89.xml", new string(' ', 4000) + "stale");
@@ -47,7 +47,7 @@ namespace NortaVia.Tests
         }
 
         [Fact]
-        public void Job4And5_ProcessingResultsAreSubmitted()
+        public void ProcessingResultsAreSubmitted()
         {
             SVWebCom webCom = FetchOrders();
             webCom.UpdateProcessingStatus("4711", "Q88", 0);
@@ -64,7 +64,7 @@ namespace NortaVia.Tests
         }
 
         [Fact]
-        public void Job6_CompletingTheSessionUploadsBothLogs()
+        public void CompletingTheSessionUploadsBothLogs()
         {
             SVWebCom webCom = FetchOrders();
             webCom.UpdateProcessingStatus("4711", "Q88", 1);
@@ -78,7 +78,7 @@ namespace NortaVia.Tests
         }
 
         [Fact]
-        public void Job7_KeyCustomersAreImportedAndKeptInStep()
+        public void KeyCustomersAreImportedAndKeptInStep()
         {
             // An e-mail row left without an address under the number that Harbour Cafe will get.
             CreateDatabase("INSERT INTO SVEML (CUSNUM) VALUES (9999);");
